@@ -175,12 +175,12 @@ public class TitleScene : MonoBehaviour {
                 settingTableView.transform.localPosition = Vector3.zero;
 
                 // Any stored value above zero counts as on.
-                if (EncryptedPlayerPrefs.GetInt("music") > 0) {
+                if (EncryptedPlayerPrefs.GetInt("music", 1) > 0) {
                     music2DSprite.sprite2D = SoundOn;
                 } else {
                     music2DSprite.sprite2D = SoundOff;
                 }
-                if (EncryptedPlayerPrefs.GetInt("effect") > 0) {
+                if (EncryptedPlayerPrefs.GetInt("effect", 1) > 0) {
                     effect2DSprite.sprite2D = SoundOn;
                 } else {
                     effect2DSprite.sprite2D = SoundOff;
@@ -249,7 +249,7 @@ public class TitleScene : MonoBehaviour {
 
     void OnSoundClick(GameObject g) {
         if (g.name == "Music") {
-            if (EncryptedPlayerPrefs.GetInt("music") > 0) {
+            if (EncryptedPlayerPrefs.GetInt("music", 1) > 0) {
                 EncryptedPlayerPrefs.SetInt("music", 0);
                 GameManager.Instance.BgAudio.mute = true;
                 music2DSprite.sprite2D = SoundOff;
@@ -259,7 +259,7 @@ public class TitleScene : MonoBehaviour {
                 music2DSprite.sprite2D = SoundOn;
             }
         } else if (g.name == "Effect") {
-            if (EncryptedPlayerPrefs.GetInt("effect") > 0) {
+            if (EncryptedPlayerPrefs.GetInt("effect", 1) > 0) {
                 EncryptedPlayerPrefs.SetInt("effect", 0);
                 for (int i = 0; i < GameManager.Instance.EffectAudios.Length; i++) {
                     GameManager.Instance.EffectAudios[i].mute = true;
