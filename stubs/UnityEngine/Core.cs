@@ -127,7 +127,7 @@ namespace UnityEngine
         {
             if (!activeInHierarchy) return;
             foreach (Component c in components.ToList())
-                if (c is MonoBehaviour) Engine.Call(c, methodName, value, true);
+                Engine.Call(c, methodName, value);
         }
 
         public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
@@ -173,7 +173,7 @@ namespace UnityEngine
             {
                 if (on == value) return;
                 on = value;
-                if (owner != null && owner.activeInHierarchy && awoken) Engine.Call(this, value ? "OnEnable" : "OnDisable", null, false);
+                if (owner != null && owner.activeInHierarchy && awoken) Engine.Call(this, value ? "OnEnable" : "OnDisable", null);
             }
         }
     }

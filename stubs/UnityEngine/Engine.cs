@@ -60,9 +60,9 @@ namespace UnityEngine
             if (!c.awoken)
             {
                 c.awoken = true;
-                Call(c, "Awake", null, false);
+                Call(c, "Awake", null);
             }
-            if (c is Behaviour && ((Behaviour)c).enabled && c.gameObject.activeInHierarchy) Call(c, "OnEnable", null, false);
+            if (c is Behaviour && ((Behaviour)c).enabled && c.gameObject.activeInHierarchy) Call(c, "OnEnable", null);
         }
 
         internal static void ActiveChanged(GameObject go, bool nowActive)
@@ -71,15 +71,15 @@ namespace UnityEngine
                 foreach (Component c in g.components.ToList())
                 {
                     if (nowActive) Awaken(c);
-                    else if (c.awoken && c is Behaviour && ((Behaviour)c).enabled) Call(c, "OnDisable", null, false);
+                    else if (c.awoken && c is Behaviour && ((Behaviour)c).enabled) Call(c, "OnDisable", null);
                 }
             if (!nowActive) coroutines.RemoveAll(co => !co.owner.gameObject.activeInHierarchy);
         }
 
         /// <summary>Calls a method by name, public or private, with the argument when it takes one.</summary>
-        internal static bool Call(Component c, string name, object arg, bool message)
+        internal static void Call(Component c, string name, object arg)
         {
-            if (!(c is MonoBehaviour) || c.destroyed) return false;
+            if (!(c is MonoBehaviour) || c.destroyed) return;
             Type t = c.GetType();
             string key = t.FullName + "." + name;
             MethodInfo m;
@@ -90,7 +90,7 @@ namespace UnityEngine
                         .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
                 methods[key] = m;
             }
-            if (m == null) return false;
+            if (m == null) return;
             try
             {
                 m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null);
@@ -99,7 +99,6 @@ namespace UnityEngine
             {
                 Console.Error.WriteLine("Exception in " + t.Name + "." + name + ": " + e.InnerException);
             }
-            return true;
         }
 
         internal static void Destroy(Object obj, float delay)
@@ -126,7 +125,7 @@ namespace UnityEngine
             }
             else if (comp != null)
             {
-                if (comp.awoken && comp.gameObject.activeInHierarchy && comp is Behaviour && ((Behaviour)comp).enabled) Call(comp, "OnDisable", null, false);
+                if (comp.awoken && comp.gameObject.activeInHierarchy && comp is Behaviour && ((Behaviour)comp).enabled) Call(comp, "OnDisable", null);
                 comp.gameObject.components.Remove(comp);
                 comp.destroyed = true;
             }
@@ -202,15 +201,15 @@ namespace UnityEngine
                 if (!b.started && !b.destroyed)
                 {
                     b.started = true;
-                    Call(b, "Start", null, false);
+                    Call(b, "Start", null);
                 }
             foreach (MonoBehaviour b in Running())
-                if (b.started && !b.destroyed) Call(b, "Update", null, false);
+                if (b.started && !b.destroyed) Call(b, "Update", null);
 
             foreach (var i in invokes.Where(i => Time.time >= i.Item3).ToList())
             {
                 invokes.Remove(i);
-                if (!i.Item1.destroyed) Call(i.Item1, i.Item2, null, false);
+                if (!i.Item1.destroyed) Call(i.Item1, i.Item2, null);
             }
             foreach (Coroutine co in coroutines.ToList())
             {
@@ -220,7 +219,7 @@ namespace UnityEngine
                     coroutines.Remove(co);
             }
             foreach (MonoBehaviour b in Running())
-                if (b.started && !b.destroyed) Call(b, "LateUpdate", null, false);
+                if (b.started && !b.destroyed) Call(b, "LateUpdate", null);
 
             foreach (var d in destroys.Where(d => Time.time >= d.Item2).ToList())
             {
