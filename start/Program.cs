@@ -109,7 +109,7 @@ public static class Host
         return new Vector2(p.x + 360, p.y + 640);
     }
 
-    /// <summary>The renderer stand-in: the active objects with their labels' texts and sprites.</summary>
+    /// <summary>The renderer stand-in: the active objects with their labels' texts, fonts and sprites.</summary>
     static void Show(Transform t, string indent, string path)
     {
         if (!t.gameObject.activeInHierarchy) return;
@@ -122,6 +122,7 @@ public static class Host
             Console.WriteLine(indent + t.name + (label != null ? " \"" + label.text + "\"" : "")
                 + (sprite != null && sprite.sprite2D != null ? " <" + sprite.sprite2D.name + ">" : "")
                 + string.Format(CultureInfo.InvariantCulture, " @{0:0},{1:0}", t.position.x, t.position.y)
+                + (label != null && label.trueTypeFont != null ? " font=" + label.trueTypeFont.name + " " + label.fontSize : "")
                 + (Math.Round(t.localRotation.eulerAngles.z) != 0 ? " r=" + Math.Round(t.localRotation.eulerAngles.z) : ""));
             indent += "  ";
         }

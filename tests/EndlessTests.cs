@@ -287,10 +287,12 @@ public class EndlessTests
         o = run.Play(C("Play"), "wait 1", C("top/Gold"), C("Gold_Popup/video/btn"),
             C("Gold_Popup/close"), C("top/Ball"), C("Ball_Popup/View/Table/ball2/btn"),
             C("Ball_Popup/View/Table/ball2/select"), C("Ball_Popup/close"),
-            C("InfinityMode"), "wait 8", "show " + G2, "trigger " + Ball(1) + " goal", "show " + Ball(1));
+            C("InfinityMode"), "wait 8", "collide " + Ball(1) + " 2", "collide " + Ball(1) + " 5",
+            "show " + G2, "trigger " + Ball(1) + " goal", "show " + Ball(1));
         Assert.NotEmpty(Grids(o)[0]);
         Assert.DoesNotContain("Shadow", o);
         Assert.Contains("Ball <ball_dough> @0,-545", o); // size 2.4
+        Assert.Single(Regex.Matches(o, "sound: ball_collide[1-8]\\b")); // only above speed 3
     }
 
     [Fact] // C3 IncreasingNum
@@ -316,11 +318,13 @@ public class EndlessTests
         var run = new GameRun();
         run.Environment["GAME_LANGUAGE"] = "Korean";
         string o = run.Play(Cmds(C("Play"), "wait 1", C("InfinityMode"), S("readyText"),
-            S("Tutorial"), Close, "trigger " + Ball(1) + " endline", "show " + Cont, "click " + No, "wait 1", "show " + Fail));
+            S("Tutorial"), Close, S("HUD/Level"), "trigger " + Ball(1) + " endline", "show " + Cont, "click " + No, "wait 1", "show " + Fail));
         foreach (string s in new[] { "readyText \"준비\"", "text \"블록을 돌려 공을 골인 지점으로 보내세요.\"", "text \"닫기\"",
             "Label \"동영상을 보고 계속하시겠습니까?\"", "text \"예\"", "text \"아니요\"", "Label \"게임 오버\"",
             "Current \"현재 점수 0\"", "text \"지도\"", "text \"공유\"", "text \"다시 하기\"" })
             Assert.Contains(s, o);
+        Assert.Matches("readyText \"준비\" @\\S+ font=NanumGothic 63", o); // LocalText: 70 x 0.9
+        Assert.Matches("Level \"STAGE 1\" @\\S+ font=NanumGothic 27", o); // LocalFont: 30 x 0.9
     }
 
     [Fact] // C7 CoolingBtn

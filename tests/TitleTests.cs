@@ -87,12 +87,17 @@ public class TitleTests
     {
         GameRun run = new GameRun();
         string o = run.Play(Setting, "click " + T + "sound/Music", "click " + T + "sound/Effect", "show " + T + "sound",
-            "click " + T + "sound/Music", "show " + T + "sound/Music");
-        Assert.Equal("1", run.Saved("music"));
-        Assert.Equal("0", run.Saved("effect"));
+            "click " + C + "settingPopup/child/close", "click " + C + "Play", "wait 1");
+        Assert.Contains("sound: title_bg", o);
         Assert.Contains("Music <sound_off>", o);
         Assert.Contains("Effect <sound_off>", o);
+        Assert.Contains("scene: Map", o);
+        Assert.DoesNotContain("sound:", o.Substring(o.IndexOf("Effect <sound_off>"))); // no clicks, no chapter_bg
+        o = run.Play(Setting, "click " + T + "sound/Music", "show " + T + "sound/Music");
+        Assert.Equal("1", run.Saved("music"));
+        Assert.Equal("0", run.Saved("effect"));
         Assert.Contains("Music <sound_on>", o);
+        Assert.DoesNotContain("sound:", o); // muted as saved from the start: no title_bg, no clicks
     }
 
     // T7 Remove ads, enough gold (and C5: no banner once removed)

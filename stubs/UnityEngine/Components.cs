@@ -111,7 +111,10 @@ namespace UnityEngine
         public bool IsAlive(bool withChildren) { return Time.time - born < duration; }
     }
 
-    /// <summary>Plays its clip for the clip's length, or until stopped when looping.</summary>
+    /// <summary>
+    /// Plays its clip for the clip's length, or until stopped when looping. The speaker is not
+    /// rebuilt: an unmuted start prints the clip's name.
+    /// </summary>
     public class AudioSource : Behaviour
     {
         public bool loop;
@@ -126,6 +129,7 @@ namespace UnityEngine
         {
             playing = true;
             startedAt = Time.time;
+            if (!mute && clip != null) Console.WriteLine("sound: " + clip.name);
         }
 
         public void Stop() { playing = false; }
