@@ -113,7 +113,7 @@ public static class Host
     static void Show(Transform t, string indent, string path)
     {
         if (!t.gameObject.activeInHierarchy) return;
-        string here = t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        string here = PathOf(t);
         bool inside = path == null || here == path || here.StartsWith(path + "/");
         if (inside)
         {
