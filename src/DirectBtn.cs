@@ -176,6 +176,10 @@ public class DirectBtn : MonoBehaviour
 			{
 				ui2DSprite.color = originColor;
 			}
+			if (Disabled)
+			{
+				ui2DSprite.alpha = 0.3f;
+			}
 		}
     }
 

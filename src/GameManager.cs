@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Text;
+using System.Globalization;
 using System;
 using Quavevex.CSharp;
 using Extensions;
@@ -350,12 +351,12 @@ public class GameManager : MonoBehaviour
 
                     long key = long.Parse(xmlReader.GetAttribute("ball"));
                     info.name = xmlReader.GetAttribute("name");
-                    info.size = float.Parse(xmlReader.GetAttribute("size"));
-                    info.weight = float.Parse(xmlReader.GetAttribute("weight"));
-                    info.elasticity = float.Parse(xmlReader.GetAttribute("elasticity"));
-                    info.trail_time = float.Parse(xmlReader.GetAttribute("trail_time"));
+                    info.size = float.Parse(xmlReader.GetAttribute("size"), CultureInfo.InvariantCulture);
+                    info.weight = float.Parse(xmlReader.GetAttribute("weight"), CultureInfo.InvariantCulture);
+                    info.elasticity = float.Parse(xmlReader.GetAttribute("elasticity"), CultureInfo.InvariantCulture);
+                    info.trail_time = float.Parse(xmlReader.GetAttribute("trail_time"), CultureInfo.InvariantCulture);
                     info.trail_color = int.Parse(xmlReader.GetAttribute("trail_color"));
-                    info.trail_alpha = float.Parse(xmlReader.GetAttribute("trail_alpha"));
+                    info.trail_alpha = float.Parse(xmlReader.GetAttribute("trail_alpha"), CultureInfo.InvariantCulture);
                     info.price = int.Parse(xmlReader.GetAttribute("price"));
 
                     ballInfoList.Add(key, info);
@@ -436,6 +437,8 @@ public class GameManager : MonoBehaviour
         RenderTexture.active = null;
         Camera.main.targetTexture = null;
         byte[] bytes = shotImage.EncodeToPNG();
+        Destroy(rt);
+        Destroy(shotImage);
         string filename = Path.Combine(Application.persistentDataPath, "screenshot.png");
         File.WriteAllBytes(filename, bytes);
     }

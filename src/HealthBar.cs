@@ -20,9 +20,11 @@ public class HealthBar : MonoBehaviour
 
     public void Init() 
     {
+        HOTween.Kill(Fore);
         Fore.fillAmount = 1;
         if (Middle != null)
         {
+            HOTween.Kill(Middle);
             Middle.fillAmount = 1;
         }
     }

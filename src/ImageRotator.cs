@@ -18,9 +18,8 @@ public class ImageRotator : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // Quaternion z is sin(angle/2), so this matches the angle only for small angles. A 30°
-        // start reads as about 29.66°.
-        this.fromdegree = this.nextDegree = base.transform.localRotation.z * 57.29578f * 2;
+        // Quaternion z is sin(angle/2) and w is cos(angle/2), so their Atan2 is half the start angle.
+        this.fromdegree = this.nextDegree = Mathf.Atan2(base.transform.localRotation.z, base.transform.localRotation.w) * 57.29578f * 2;
         // Both branches set reverse to 1. The sign of degreeoffset decides whether todegree is the
         // upper bound (positive) or the lower bound.
         if (this.degreeoffset > 0f)

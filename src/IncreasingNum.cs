@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -32,8 +33,10 @@ public class IncreasingNum : MonoBehaviour
 			{
 				CurrentNum = DisplayNum = ToNum;
 			}
-
-            DisplayNum = Mathf.RoundToInt(CurrentNum);
+			else
+			{
+				DisplayNum = Mathf.RoundToInt(CurrentNum);
+			}
 
 			if (comma)
 			{
@@ -80,9 +83,8 @@ public class IncreasingNum : MonoBehaviour
 				label.text = DisplayNum.ToString();
 			}
         }
-		// Restarts from the shown text with commas stripped. int.Parse requires digits only,
-		// within int range.
-		CurrentNum = DisplayNum = int.Parse(label.text.Replace(",", string.Empty));
+		// Restarts from the shown text, read with the digit grouping of the culture that wrote it.
+		CurrentNum = DisplayNum = long.Parse(label.text, NumberStyles.Integer | NumberStyles.AllowThousands);
         ToNum = _num;
 
         rate = 0.01f;

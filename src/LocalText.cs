@@ -22,7 +22,6 @@ public class LocalText : MonoBehaviour
     {
         if (tanslateText)
         {
-            // The key is trimmed here, but changeText passes its key untrimmed.
             label.text = pre + GameManager.Instance.getString(english.Trim()) + tail;
         }
 
@@ -44,7 +43,7 @@ public class LocalText : MonoBehaviour
 			{
 				this.label = transform.GetComponent<UILabel>();
 			}
-			label.text = pre + GameManager.Instance.getString(english) + tail;
+			label.text = pre + GameManager.Instance.getString(english.Trim()) + tail;
 		}
 	}
 

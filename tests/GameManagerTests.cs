@@ -38,6 +38,11 @@ public class GameManagerTests
         Assert.Equal((gold + 3200).ToString("#,##0"), Label("UIRoot/Camera/top/Gold/num"));
         GameManager.Instance.FromNative("BILLING|error");
         Assert.Equal(gold + 3200, EncryptedPlayerPrefs.GetInt("gold"));
+        // The count lands on a total that a float cannot hold.
+        EncryptedPlayerPrefs.SetInt("gold", 19996801);
+        GameManager.Instance.FromNative("BILLING|gold_3200");
+        Host.Frames(5);
+        Assert.Equal(20000001.ToString("#,##0"), Label("UIRoot/Camera/top/Gold/num"));
 
         GameManager.Instance.FromNative("prices|$1|$2|$3|$4|$5");
         Host.Do("click UIRoot/Camera/top/Gold");

@@ -149,6 +149,16 @@ public class MapShopTests
         Assert.Equal("3", run.Saved("currentball"));
     }
 
+    // S1 on a phone set to German: the ball data reads alike, and the gold counts on past 1.000
+    [Fact]
+    public void GermanPhoneReadsBallDataAndCountsGoldPastThousand()
+    {
+        var run = new GameRun();
+        run.Environment["LC_ALL"] = "de_DE.UTF-8";
+        string o = run.Play(Map(Video(35).Concat(new[] { "show " + C + "top/Gold/num", "click " + C + "top/Ball", "show " + Shop + "ball2/size" }).ToArray()));
+        InOrder(o, "num \"1.050\"", "size \"SIZE 1,2\"");
+    }
+
     // S2 Gold shop: the store answers unpaid (also after the 30 s timeout); a video adds the gold beside it
     [Fact]
     public void GoldShopBuyStaysUnpaidAndVideoAddsGold()
