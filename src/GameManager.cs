@@ -510,8 +510,8 @@ public class GameManager : MonoBehaviour
             {
                 PlayerPrefs.SetString("addseetime", userInvokedAt.ToString());
 
+                interstitial.OnAdClosed += (sender, args) => ((InterstitialAd)sender).Destroy();
                 interstitial.Show();
-                interstitial.Destroy();
                 interstitial = new InterstitialAd("ADMOB_INTERSTITIAL_UNIT_ID");
                 AdRequest intrequest = new AdRequest.Builder().Build();
                 interstitial.LoadAd(intrequest);

@@ -47,6 +47,8 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd : LoadedAd
     {
+        public event EventHandler<EventArgs> OnAdClosed;
+
         public InterstitialAd(string unitId)
         {
         }
@@ -56,9 +58,11 @@ namespace GoogleMobileAds.Api
             loaded = true;
         }
 
+        // The ad is closed as soon as it is shown.
         public void Show()
         {
-            Shown("interstitial");
+            if (Shown("interstitial") && OnAdClosed != null)
+                OnAdClosed(this, EventArgs.Empty);
         }
 
         public void Destroy()
