@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 using System.Text;
 using System.Globalization;
 using System;
-using Quavevex.CSharp;
+using Microsoft.CSharp;
 using Extensions;
 using GoogleMobileAds.Api;
 using UnityEngine.SceneManagement;

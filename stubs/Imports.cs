@@ -1,3 +1,2 @@
-// Stand-in for two libraries that GameManager imports and uses nothing of.
-namespace Quavevex.CSharp { }
+// Stand-in for a library that GameManager imports and uses nothing of.
 namespace Extensions { }
