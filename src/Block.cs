@@ -69,7 +69,6 @@ public class Block : MonoBehaviour
 
         // 원만 돌아가고, 화살표(arrow) 돌아가지 않도록,  돌아가면 ray에 arrow 글자가 클릭된다.
         RaycastHit arrowHit;
-        arrowHit = new RaycastHit();
         if (Physics.Raycast(transform.position, Vector3.back, out arrowHit))
         {
             return;
@@ -139,7 +138,7 @@ public class Block : MonoBehaviour
 
     Vector3 Convert3DPos(Vector2 go)
     {
-        Vector3 pos = (Vector3)go;
+        Vector3 pos = go;
         pos.z = this.transform.position.z;
         return pos;
     }
@@ -168,8 +167,7 @@ public class Block : MonoBehaviour
 
         if (isPressed)
         {
-            TweenParms parms;
-            parms = new TweenParms()
+            TweenParms parms = new TweenParms()
                 .Prop("localScale", new Vector3(scale.x * scalerate, scale.y * scalerate, 1))
                 .Ease(Holoville.HOTween.EaseType.EaseOutBounce);
             HOTween.To(transform, duration, parms);
@@ -193,8 +191,7 @@ public class Block : MonoBehaviour
     {
         previousAngle = 0;
 
-        TweenParms parms;
-        parms = new TweenParms()
+        TweenParms parms = new TweenParms()
             .Prop("localScale", scale)
             .Ease(Holoville.HOTween.EaseType.EaseOutBounce);
         HOTween.To(transform, duration, parms);

@@ -85,7 +85,7 @@ public class CoolingBtn : MonoBehaviour {
     /// to 10 units.
     /// </summary>
     public void OnDrag(Vector2 delta) {
-        Ray ray = UICamera.currentCamera.ScreenPointToRay((Vector3)UICamera.currentTouch.pos);
+        Ray ray = UICamera.currentCamera.ScreenPointToRay(UICamera.currentTouch.pos);
         RaycastHit hit;
         if (!Physics.Raycast(ray, out hit, 10f) || !hit.collider.gameObject.Equals(this.gameObject)) {
             OnDragOut();

@@ -346,8 +346,7 @@ public class GameManager : MonoBehaviour
             {
                 try
                 {
-                    ballInfo info;
-                    info = new ballInfo();
+                    ballInfo info = new ballInfo();
 
                     long key = long.Parse(xmlReader.GetAttribute("ball"));
                     info.name = xmlReader.GetAttribute("name");
@@ -411,7 +410,7 @@ public class GameManager : MonoBehaviour
 
     public void showGetGoldInfo(int gold)
     {
-        GameObject obj = (GameObject)(GameObject)Instantiate(Resources.Load("Prefabs/GetGoldPopUp"));
+        GameObject obj = (GameObject)Instantiate(Resources.Load("Prefabs/GetGoldPopUp"));
         obj.name = "GetGoldPopUp";
         Vector3 pos = obj.transform.localPosition;
         obj.transform.parent = Camera.main.transform;
@@ -427,7 +426,7 @@ public class GameManager : MonoBehaviour
     public void MakeSquarePngFromOurVirtualThingy(int start,int height)
     {        
         int width = 720;
-        RenderTexture rt = new RenderTexture(720, 1280, 24);
+        RenderTexture rt = new RenderTexture(width, 1280, 24);
         Camera.main.targetTexture = rt;
         Camera.main.Render();
         RenderTexture.active = rt;

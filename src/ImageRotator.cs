@@ -19,7 +19,7 @@ public class ImageRotator : MonoBehaviour
     void Start()
     {
         // Quaternion z is sin(angle/2) and w is cos(angle/2), so their Atan2 is half the start angle.
-        this.fromdegree = this.nextDegree = Mathf.Atan2(base.transform.localRotation.z, base.transform.localRotation.w) * 57.29578f * 2;
+        this.fromdegree = this.nextDegree = Mathf.Atan2(this.transform.localRotation.z, this.transform.localRotation.w) * Mathf.Rad2Deg * 2;
         // Both branches set reverse to 1. The sign of degreeoffset decides whether todegree is the
         // upper bound (positive) or the lower bound.
         if (this.degreeoffset > 0f)
@@ -42,7 +42,7 @@ public class ImageRotator : MonoBehaviour
         {
             // Example with from 0, to 30 and offset 10: the steps go 10, 20, 30, then back 20, 10,
             // 0.
-            this.nextDegree += this.degreeoffset * (float)this.reverse;
+            this.nextDegree += this.degreeoffset * this.reverse;
             if (this.reverse > 0)
             {
                 if (this.nextDegree > this.todegree)
@@ -59,7 +59,7 @@ public class ImageRotator : MonoBehaviour
         }
         else
         {
-            this.nextDegree += this.degreeoffset * (float)this.reverse;
+            this.nextDegree += this.degreeoffset * this.reverse;
             if (this.reverse > 0)
             {
                 if (this.nextDegree < this.todegree)

@@ -321,7 +321,7 @@ public class InfinityScene : MonoBehaviour
 
                     newTile.name = GameScene.imageArray[tile.bolckid - 1];
                     var sprite = newTile.GetComponentInChildren<UI2DSprite>();
-                    sprite.sprite2D = (Sprite)Resources.Load("BlockImage/" + newTile.name, typeof(Sprite)) as Sprite;
+                    sprite.sprite2D = (Sprite)Resources.Load("BlockImage/" + newTile.name, typeof(Sprite));
                     sprite.MakePixelPerfect();
                     sprite.color = GameScene.HexToColor(GameScene.colorArray[tile.colorid - 1]);
                     // Scales the pixel-perfect sprite to span wtimesid × htimesid cells.
@@ -537,9 +537,9 @@ public class InfinityScene : MonoBehaviour
             combopos.x = -720;
             Combo.localPosition = combopos;
             combopos.x = 0;
-            Tween a1 = HOTween.To(Combo, 1.1f, new TweenParms().Prop("localPosition", combopos).Ease(EaseType.EaseInQuart));
+            HOTween.To(Combo, 1.1f, new TweenParms().Prop("localPosition", combopos).Ease(EaseType.EaseInQuart));
             combopos.x = 720;
-            Tween a2 = HOTween.To(Combo, 1, new TweenParms().Prop("localPosition", combopos).Delay(2).Ease(EaseType.EaseOutQuart).OnComplete(delegate ()
+            HOTween.To(Combo, 1, new TweenParms().Prop("localPosition", combopos).Delay(2).Ease(EaseType.EaseOutQuart).OnComplete(delegate ()
             {
                 Combo.gameObject.SetActive(false);
             }));
@@ -602,7 +602,7 @@ public class InfinityScene : MonoBehaviour
         {
             int current = EncryptedPlayerPrefs.GetInt("currentball", 1);
             int ball = EncryptedPlayerPrefs.GetInt("ball" + current, 0);
-            Fail.transform.Find("Child/Ball/Image").GetComponent<UI2DSprite>().sprite2D = (Sprite)Resources.Load("Ball/" + GameManager.Instance.ballInfoList[current].name, typeof(Sprite)) as Sprite;
+            Fail.transform.Find("Child/Ball/Image").GetComponent<UI2DSprite>().sprite2D = (Sprite)Resources.Load("Ball/" + GameManager.Instance.ballInfoList[current].name, typeof(Sprite));
             Fail.transform.Find("Child/Ball/num").GetComponent<UILabel>().text = ball.ToString();
         }
     }

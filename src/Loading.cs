@@ -35,6 +35,6 @@ public class Loading : MonoBehaviour
 	void Update()
 	{
 		// Spins at 400°/s, and a direction of -1 reverses it. image must be assigned.
-		this.image.transform.rotation *= (Quaternion.Euler(Vector3.forward * Time.deltaTime * 400.0f * (float)direction));
+		this.image.transform.rotation *= (Quaternion.Euler(Vector3.forward * Time.deltaTime * 400.0f * direction));
 	}
 }

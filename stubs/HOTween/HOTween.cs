@@ -9,9 +9,7 @@ namespace Holoville.HOTween
 {
     public enum EaseType { Linear, EaseOutQuad, EaseInQuart, EaseOutQuart, EaseInQuint, EaseOutQuint, EaseOutBack, EaseOutBounce }
 
-    public class Tween { }
-
-    public class Tweener : Tween
+    public class Tweener
     {
         internal object target;
         internal float duration, elapsed;
