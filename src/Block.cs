@@ -136,9 +136,9 @@ public class Block : MonoBehaviour
         return angle;
     }
 
-    Vector3 Convert3DPos(Vector2 go)
+    Vector3 Convert3DPos(Vector2 screenPos)
     {
-        Vector3 pos = go;
+        Vector3 pos = screenPos;
         pos.z = this.transform.position.z;
         return pos;
     }

@@ -9,15 +9,15 @@ public class BuyBall : MonoBehaviour {
     {
         int currentball = EncryptedPlayerPrefs.GetInt("currentball", 1);
         var childlist = table.GetChildList();
-        ballInfo currentball1 = GameManager.Instance.ballInfoList[1];
+        ballInfo baseBall = GameManager.Instance.ballInfoList[1];
         for (int i = 0; i < childlist.Count; i++)
         {
             ballInfo info = GameManager.Instance.ballInfoList[i + 1];
             childlist[i].Find("icon").GetComponent<UI2DSprite>().sprite2D = (Sprite)Resources.Load("Ball/" + info.name, typeof(Sprite));
             childlist[i].Find("icon").localScale = new Vector3(info.size, info.size, 1);
-            childlist[i].Find("size").GetComponent<UILabel>().text = string.Format("{0} {1}", GameManager.Instance.getString("SIZE"), info.size / currentball1.size);
-            childlist[i].Find("elasticity").GetComponent<UILabel>().text = string.Format("{0} {1}", GameManager.Instance.getString("ELASTICITY"), info.elasticity / currentball1.elasticity);
-            childlist[i].Find("weight").GetComponent<UILabel>().text = string.Format("{0} {1}", GameManager.Instance.getString("WEIGHT"), info.weight / currentball1.weight);
+            childlist[i].Find("size").GetComponent<UILabel>().text = string.Format("{0} {1}", GameManager.Instance.getString("SIZE"), info.size / baseBall.size);
+            childlist[i].Find("elasticity").GetComponent<UILabel>().text = string.Format("{0} {1}", GameManager.Instance.getString("ELASTICITY"), info.elasticity / baseBall.elasticity);
+            childlist[i].Find("weight").GetComponent<UILabel>().text = string.Format("{0} {1}", GameManager.Instance.getString("WEIGHT"), info.weight / baseBall.weight);
             childlist[i].Find("btn/num").GetComponent<UILabel>().text = info.price.ToString();
             int getnum = EncryptedPlayerPrefs.GetInt("ball" + (i + 1).ToString(), 0);
             childlist[i].Find("btn/getnum/num").GetComponent<UILabel>().text = getnum.ToString();

@@ -304,8 +304,8 @@ public class InfinityScene : MonoBehaviour
                     // pos is a row-major index. Row = pos / tileWidth and column = pos %
                     // tileWidth. With 9 columns, pos 20 is row 2, column 2.
                     var tile_pos = System.Convert.ToInt32(textReader.GetAttribute("pos"));
-                    float tile_pos_x = tile_pos / tileWidth;
-                    float tile_pos_y = tile_pos % tileWidth;
+                    float tile_row = tile_pos / tileWidth;
+                    float tile_column = tile_pos % tileWidth;
 
 
                     tile.speed = 4;
@@ -317,7 +317,7 @@ public class InfinityScene : MonoBehaviour
 
                     // The tile centre is half a block in from its cell's corner, and rows grow
                     // downward (negative y).
-                    newTile.transform.localPosition = new Vector3(tile_pos_y * blocksize + blocksize / 2, tile_pos_x * -blocksize - blocksize / 2, 0);
+                    newTile.transform.localPosition = new Vector3(tile_column * blocksize + blocksize / 2, tile_row * -blocksize - blocksize / 2, 0);
 
                     newTile.name = GameScene.imageArray[tile.bolckid - 1];
                     var sprite = newTile.GetComponentInChildren<UI2DSprite>();

@@ -129,10 +129,10 @@ public class MapScene : MonoBehaviour
             {
                 GameObject gotoPreviousPopUp = (GameObject)Instantiate(Resources.Load("Prefabs/YesNoPopUp"));
                 gotoPreviousPopUp.name = "gotoPreviousPopUp";
-                Vector3 posture = gotoPreviousPopUp.transform.localPosition;
+                Vector3 pos = gotoPreviousPopUp.transform.localPosition;
                 gotoPreviousPopUp.transform.parent = Camera.main.transform;
                 gotoPreviousPopUp.transform.localScale = Vector3.one;
-                gotoPreviousPopUp.transform.localPosition = posture;
+                gotoPreviousPopUp.transform.localPosition = pos;
                 UIPopup popup = gotoPreviousPopUp.GetComponent<UIPopup>();
                 gotoPreviousPopUp.transform.Find("Child/Label").GetComponent<UILabel>().text = GameManager.Instance.getString("Do you want to go back to the previous scene?");
                 gotoPreviousPopUp.transform.Find("Child/YesBtn/text").GetComponent<UILabel>().text = GameManager.Instance.getString("YES");
@@ -246,7 +246,7 @@ public class MapScene : MonoBehaviour
             for(int i = MapIdex.Length - 2; i >= 0; i--)
             {
                 v.x -= 360;
-                int test = i;
+                int cardIndex = i;
                 if(i == 0) //add one card
                 {
                     v.x -= 360;
@@ -258,7 +258,7 @@ public class MapScene : MonoBehaviour
                     HOTween.To(MapIdex[i], 0.5f + count * 0.3f, new TweenParms().Prop("localPosition", v).Ease(EaseType.EaseOutQuint).Delay(count * 0.1f)
                         .OnComplete(() => 
                         {
-                            Vector3 vec = MapIdex[test].localPosition;
+                            Vector3 vec = MapIdex[cardIndex].localPosition;
                             for(int j = 0; j < MapIdex.Length; j++)
                             {
                                 // Aligns the row so the chosen chapter's card sits at x 0; for
@@ -282,7 +282,7 @@ public class MapScene : MonoBehaviour
                 }
                 else
                 {
-                    HOTween.To(MapIdex[test], 0.5f + count * 0.3f, new TweenParms().Prop("localPosition", v).Ease(EaseType.EaseOutQuint).Delay(count * 0.1f)); 
+                    HOTween.To(MapIdex[cardIndex], 0.5f + count * 0.3f, new TweenParms().Prop("localPosition", v).Ease(EaseType.EaseOutQuint).Delay(count * 0.1f)); 
                 }
                 if(i > 2)
                 {
@@ -317,14 +317,14 @@ public class MapScene : MonoBehaviour
                                 showAllStage(false);
                                 // Slides the row so card 0 lands at x -1300, with duration
                                 // proportional to the distance: 0.6 ms per unit.
-                                float test = - MapIdex[0].localPosition.x - 1300;
+                                float shift = - MapIdex[0].localPosition.x - 1300;
                                 for(int j = 0; j < MapIdex.Length; j++)
                                 {
                                     Vector3 vec = MapIdex[j].localPosition;
-                                    vec.x += test;
+                                    vec.x += shift;
                                     if(j == MapIdex.Length - 1)
                                     {
-                                        HOTween.To(MapIdex[j], 0.0006f * Mathf.Abs (test), new TweenParms().Prop("localPosition", vec)
+                                        HOTween.To(MapIdex[j], 0.0006f * Mathf.Abs (shift), new TweenParms().Prop("localPosition", vec)
                                             .OnComplete(() => 
                                                 {                                  
                                                     // The last card snaps back at once, then the others
@@ -354,7 +354,7 @@ public class MapScene : MonoBehaviour
                                     }
                                     else
                                     {
-                                        HOTween.To(MapIdex[j], 0.0006f * Mathf.Abs (test), new TweenParms().Prop("localPosition", vec));
+                                        HOTween.To(MapIdex[j], 0.0006f * Mathf.Abs (shift), new TweenParms().Prop("localPosition", vec));
                                     }
                                 }
                             }));
@@ -405,10 +405,10 @@ public class MapScene : MonoBehaviour
             popup.OnYesCallback = delegate(GameObject g){
                 GameObject Ball_Popup = (GameObject)Instantiate(Resources.Load("Prefabs/Ball_Popup"));
                 Ball_Popup.name = "Ball_Popup";
-                Vector3 posture = Ball_Popup.transform.localPosition;
+                Vector3 pos = Ball_Popup.transform.localPosition;
                 Ball_Popup.transform.parent = Camera.main.transform;
                 Ball_Popup.transform.localScale = Vector3.one;
-                Ball_Popup.transform.localPosition = posture;
+                Ball_Popup.transform.localPosition = pos;
                 return;
             };
             popup.objectdestoy = true;
@@ -423,18 +423,18 @@ public class MapScene : MonoBehaviour
         case "Gold":
             GameObject Gold_Popup = (GameObject)Instantiate(Resources.Load("Prefabs/Gold_Popup"));
             Gold_Popup.name = "Gold_Popup";
-            Vector3 posture = Gold_Popup.transform.localPosition;
+            Vector3 goldPos = Gold_Popup.transform.localPosition;
             Gold_Popup.transform.parent = Camera.main.transform;
             Gold_Popup.transform.localScale = Vector3.one;
-            Gold_Popup.transform.localPosition = posture;
+            Gold_Popup.transform.localPosition = goldPos;
             break;
         case "Ball":
             GameObject Ball_Popup = (GameObject)Instantiate(Resources.Load("Prefabs/Ball_Popup"));
             Ball_Popup.name = "Ball_Popup";
-            Vector3 posture2 = Ball_Popup.transform.localPosition;
+            Vector3 ballPos = Ball_Popup.transform.localPosition;
             Ball_Popup.transform.parent = Camera.main.transform;
             Ball_Popup.transform.localScale = Vector3.one;
-            Ball_Popup.transform.localPosition = posture2;
+            Ball_Popup.transform.localPosition = ballPos;
             break;
         }
 
@@ -474,10 +474,10 @@ public class MapScene : MonoBehaviour
                 popup.OnYesCallback = delegate(GameObject g){
                     GameObject Ball_Popup = (GameObject)Instantiate(Resources.Load("Prefabs/Ball_Popup"));
                     Ball_Popup.name = "Ball_Popup";
-                    Vector3 posture = Ball_Popup.transform.localPosition;
+                    Vector3 pos = Ball_Popup.transform.localPosition;
                     Ball_Popup.transform.parent = Camera.main.transform;
                     Ball_Popup.transform.localScale = Vector3.one;
-                    Ball_Popup.transform.localPosition = posture;
+                    Ball_Popup.transform.localPosition = pos;
                     return;
                 };
                 popup.objectdestoy = true;
