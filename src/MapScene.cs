@@ -236,13 +236,13 @@ public class MapScene : MonoBehaviour
             int index = int.Parse(obj.name.Replace("MapIndex", string.Empty)) - 1;
             Vector3 v = Vector3.zero;
             v.x = 500;
-            v.x += 720;
+            v.x += cellwidth;
             v.y = -536;
             int count = 0;
             // The last card goes one cell past 500 to x 1220, then every earlier card steps 360 to
             // the left; card 0 skips one extra slot.
             MapIdex[MapIdex.Length - 1].localPosition = v;
-            v.x -= 720;
+            v.x -= cellwidth;
             for(int i = MapIdex.Length - 2; i >= 0; i--)
             {
                 v.x -= 360;
